@@ -23,17 +23,18 @@ namespace SMDescriptions.Tests
         public async Task PostAnswersEachCodeUnderItsLowerCasedKeyInTheRequestedLanguage()
         {
             var client = _factory.CreateClient();
-            var codes = new List<string> { "I10", "i10", "J06.9", "X99" };
+            var codes = new List<string> { "I10", "i10", "J06.9", "X99", "Essential Hypertension" };
 
             var en = await (await client.PostAsJsonAsync("/api/descriptions", new { codes, active_language = "en" })).Content.ReadFromJsonAsync<ResponseDescriptionsByCodes>();
             var ru = await (await client.PostAsJsonAsync("/api/descriptions", new { codes, active_language = "ru" })).Content.ReadFromJsonAsync<ResponseDescriptionsByCodes>();
 
             Assert.Equal("200", en.Alert.Code);
-            Assert.Equal(new[] { "i10", "j06.9", "x99" }, en.Texts.Keys);
+            Assert.Equal(new[] { "i10", "j06.9", "x99", "essential hypertension" }, en.Texts.Keys);
             Assert.Equal("Essential hypertension", en.Texts["i10"].Title);
             Assert.Equal("Blood pressure that stays high without another disease causing it.", en.Texts["i10"].Text);
             Assert.Equal("Acute upper respiratory infection", en.Texts["j06.9"].Title);
             Assert.Equal("", en.Texts["x99"].Text);
+            Assert.Equal(en.Texts["i10"].Text, en.Texts["essential hypertension"].Text);
             Assert.Equal("Эссенциальная гипертензия", ru.Texts["i10"].Title);
             Assert.Equal("Стойко повышенное артериальное давление без другой болезни-причины.", ru.Texts["i10"].Text);
         }

@@ -176,7 +176,7 @@ namespace SMDescriptions.Methods
             // Materialised once so positions line up with the search results by index.
             var codesLatin = codes.ToList();
             var texts = new Dictionary<string, TextItem>();
-            var idLibs = new Dictionary<ulong, string>();
+            var idLibs = new Dictionary<ulong, List<string>>();
             try
             {
                 var conceptsResp = _umkb.Anj.SearchConceptList(new RequestSearchConceptList
@@ -210,8 +210,14 @@ namespace SMDescriptions.Methods
                     {
                         texts.Add(codesLatin[i], new TextItem { Title = conceptsResp.Result[i][0].Name });
                         // Key packs id and library as id * 10000 + lib, e.g. id 42 in lib 71 gives
-                        // 420071; line 279 must build it the same way.
-                        idLibs.Add((ulong)(conceptsResp.Result[i][0].Id * 10000u + conceptsResp.Result[i][0].Lib), codesLatin[i]);
+                        // 420071; the description lookup below must build it the same way. Codes
+                        // matching the same concept share its key.
+                        ulong idLib = (ulong)(conceptsResp.Result[i][0].Id * 10000u + conceptsResp.Result[i][0].Lib);
+                        if (!idLibs.ContainsKey(idLib))
+                        {
+                            idLibs.Add(idLib, new List<string>());
+                        }
+                        idLibs[idLib].Add(codesLatin[i]);
                     }
                 }
                 if (idLibs.Count > 0)
@@ -241,7 +247,10 @@ namespace SMDescriptions.Methods
                                 {
                                     // A code with no patient text keeps Text empty, so it is
                                     // returned but not cached.
-                                    texts[idLibs[key]].Text = conceptsResult.Text;
+                                    foreach (var code in idLibs[key])
+                                    {
+                                        texts[code].Text = conceptsResult.Text;
+                                    }
                                 }
                             }
                         }
