@@ -8,13 +8,13 @@ namespace SMDescriptions.Models.Shared
     /// </summary>
     public class TextItem
     {
-        private string _value = string.Empty;
+        private string _title = string.Empty;
 
         [JsonPropertyName("title")]
         public string Title
         {
-            get => _value;
-            set => _value = ToUpperFirstLetter(value);
+            get => _title;
+            set => _title = ToUpperFirstLetter(value);
         }
 
         [JsonPropertyName("text")]
