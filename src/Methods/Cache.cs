@@ -147,7 +147,6 @@ namespace SMDescriptions.Methods
                                 }
                             }
                         }
-                        otherConceptsDescriptions = null;
                     }
                     catch (Exception e)
                     {
@@ -212,7 +211,7 @@ namespace SMDescriptions.Methods
                         // Key packs id and library as id * 10000 + lib, e.g. id 42 in lib 71 gives
                         // 420071; the description lookup below must build it the same way. Codes
                         // matching the same concept share its key.
-                        ulong idLib = (ulong)(conceptsResp.Result[i][0].Id * 10000u + conceptsResp.Result[i][0].Lib);
+                        ulong idLib = conceptsResp.Result[i][0].Id * 10000u + conceptsResp.Result[i][0].Lib;
                         if (!idLibs.ContainsKey(idLib))
                         {
                             idLibs.Add(idLib, new List<string>());
