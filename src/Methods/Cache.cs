@@ -235,20 +235,20 @@ namespace SMDescriptions.Methods
                     }
                     foreach (var group in descriptionsResp.Result)
                     {
-                        foreach (FieldsDescriptions conceptsResult in group)
+                        foreach (FieldsDescriptions description in group)
                         {
                             // Only the "patient" field is copied; other description fields are
                             // ignored.
-                            if ("patient".Equals(conceptsResult.Field))
+                            if ("patient".Equals(description.Field))
                             {
-                                ulong key = conceptsResult.MasterId * 10000u + conceptsResult.Lib;
+                                ulong key = description.MasterId * 10000u + description.Lib;
                                 if (idLibs.ContainsKey(key))
                                 {
                                     // A code with no patient text keeps Text empty, so it is
                                     // returned but not cached.
                                     foreach (var code in idLibs[key])
                                     {
-                                        texts[code].Text = conceptsResult.Text;
+                                        texts[code].Text = description.Text;
                                     }
                                 }
                             }
